@@ -13,9 +13,6 @@ namespace PassageExpressPlugin
 		{
 			string strMediaPath;
 			RegistryKey mKey;
-			IMedia M;
-			IPerson P;
-			IFact F;
 			IList<IMedia> ML;
 			string s;
 			IList<IPerson> PL;
@@ -75,9 +72,8 @@ namespace PassageExpressPlugin
 
 			StartObject("Media");
 			ML = ((IMediaContainer)dataService).Media.GetAll();
-			foreach(IMedia tempLoopVar_M in ML)
+			foreach(IMedia M in ML)
 			{
-				M = tempLoopVar_M;
 				StartObject("MediaFile");
 				WriteField("Caption",M.Caption);
 				WriteField("Date",M.Date);
@@ -96,9 +92,8 @@ namespace PassageExpressPlugin
 
 			StartObject("People");
 			PL = (dataService.People).GetAll();
-			foreach(IPerson tempLoopVar_P in PL)
+			foreach(IPerson P in PL)
 			{
-				P = tempLoopVar_P;
 				StartObject("Person");
 
 				WriteField("ID",P.ID.ToString());
@@ -107,9 +102,8 @@ namespace PassageExpressPlugin
 
 				s = "";
 				ML = ((IMediaContainer)P).Media.GetAll(true);
-				foreach(IMedia tempLoopVar_M in ML)
+				foreach(IMedia M in ML)
 				{
-					M = tempLoopVar_M;
 					s = s+"~"+M.ID.ToString();
 				}
 				WriteField("Media",s);
@@ -118,9 +112,8 @@ namespace PassageExpressPlugin
 
 				s = "";
 				FL = (((IFactContainer)P).Facts).GetAll();
-				foreach(IFact tempLoopVar_F in FL)
+				foreach(IFact F in FL)
 				{
-					F = tempLoopVar_F;
 					if(F.Type.ToString()!="Name" && F.Type.ToString()!="Sex")
 						s = s+"~"+F.ID.ToString();
 				}
@@ -157,9 +150,8 @@ namespace PassageExpressPlugin
 
 				s = "";
 				CL = P.GetChildren();
-				foreach(IChild tempLoopVar_C in CL)
+				foreach(IChild C in CL)
 				{
-					IChild C = tempLoopVar_C;
 					s = s+"~"+C.Person.ID;
 				}
 				WriteField("Children",s);
@@ -178,9 +170,8 @@ namespace PassageExpressPlugin
 
 			StartObject("Facts");
 			FL = (dataService.Facts).GetAll();
-			foreach(IFact tempLoopVar_F in FL)
+			foreach(IFact F in FL)
 			{
-				F = tempLoopVar_F;
 				if(F.Type.ToString()!="Name" && F.Type.ToString()!="Sex")
 				{
 					StartObject("Fact");
