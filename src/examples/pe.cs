@@ -43,10 +43,9 @@ namespace PassageExpressPlugin
 			sExportFilePath = EnsureBackslashAtEnd(sExportFilePath)+"Passage Express\\";
 			if(!(Directory.Exists(sExportFilePath)))
 				Directory.CreateDirectory(sExportFilePath);
-			string pathSave = path;
-			if(File.Exists(pathSave))
-				File.Delete(pathSave);
-			file = new StreamWriter(pathSave);
+			if(File.Exists(path))
+				File.Delete(path);
+			file = new StreamWriter(path);
 
 
 			// information about this export
@@ -198,7 +197,7 @@ namespace PassageExpressPlugin
 
 			if(strMediaPath != "")
 			{
-				Process.Start(strMediaPath + "\\Passage.exe", "\"" + pathSave + "\"");
+				Process.Start(strMediaPath + "\\Passage.exe", "\"" + path + "\"");
 				result.Messsage = EXPORTMSGDONE;
 				result.Success = true;
 				return result;
