@@ -280,7 +280,7 @@ namespace PassageExpressPlugin
 		private void StartObject(string s)
 		{
 	
-			file.WriteLine((IndentTabs() + OPENINGTAG +  s));
+			file.WriteLine(IndentTabs() + OPENINGTAG +  s);
 			indent++;
 		}
 
@@ -288,7 +288,7 @@ namespace PassageExpressPlugin
 		{
 
 			indent--;
-			file.WriteLine((IndentTabs() + s + CLOSINGTAG ));
+			file.WriteLine(IndentTabs() + s + CLOSINGTAG );
 		}
 
 		private void WriteField(string fieldName, string fieldValue)
@@ -305,7 +305,7 @@ namespace PassageExpressPlugin
                 fieldValue = fieldValue.Replace("Ü", "Ue"); //  $DC	ASCII 220
                 fieldValue = fieldValue.Replace("ß", "ss"); //  $DF	ASCII 223
 
-				file.WriteLine((IndentTabs() + fieldName + " " + OPENINGDATAITEM + fieldValue + CLOSINGDATAITEM));
+				file.WriteLine(IndentTabs() + fieldName + " " + OPENINGDATAITEM + fieldValue + CLOSINGDATAITEM);
 				
 			}
 
